@@ -1,0 +1,83 @@
+using AntDesign;
+using DortaLia.Services;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Forms;
+using Microsoft.JSInterop;
+
+namespace DortaLia.Components;
+public partial class ProjectAdd
+{
+    [Inject]
+    public ILogger<ProjectAdd> logger { get; set; }
+    private async Task SaveProject()
+    {
+        // All three fields must hold non-blank text; otherwise nothing is logged or sent.
+        if (string.IsNullOrWhiteSpace(Type.Name) || string.IsNullOrWhiteSpace(Type.Description) || string.IsNullOrWhiteSpace(Type.Url))
+        {
+            _message.Error("Please fill in all fields");
+            return;
+        }
+        logger.LogInformation(Type.Name);
+        logger.LogInformation(Type.Url);
+        logger.LogInformation(Type.Description);
+        Type.Url = ("https://" + Type.Url);
+        var result = await service.AddProject(Type);
+        // Projects are reloaded before leaving so the list already includes the new entry.
+        await State.ReloadProjects();
+        if (FromDrawer)
+        {
+            State.ShowDrawer = false;
+        }
+        else nav.NavigateTo($"/projects/{result.Id}/success");
+    }
+
+    [Parameter]
+    public bool FromDrawer { get; set; }
+
+    public class NewProject
+    {
+        public string Name { get; set; }
+        public string Url { get; set; }
+        public string Description { get; set; }
+    }
+
+    [Parameter]
+    public NewProject Type { get; set; } = new NewProject();
+
+    private async Task GoBack()
+    {
+        if (!FromDrawer)
+        {
+            // Outside the drawer, cancel returns to the previous browser page; the drawer flag is
+            // cleared in both cases.
+            await JSRuntime.InvokeVoidAsync("history.back");
+        }
+        State.ShowDrawer = false;
+    }
+
+    [Inject]
+    public GlobalState State { get; set; }
+
+    protected override Task OnInitializedAsync()
+    {
+       
+        // Re-renders whenever the shared state changes.
+        State.Observe((a) =>
+        {
+            StateHasChanged();
+        });
+        return base.OnInitializedAsync();
+    }
+
+    [Inject]
+    private IMessageService _message { get; set; }
+
+    [Inject]
+    private EnvNavigationManager nav { get; set; }
+
+    [Inject]
+    private IProjectService service { get; set; }
+
+    [Inject]
+    private IJSRuntime JSRuntime { get; set; }
+}
