@@ -1,5 +1,6 @@
 using AntDesign;
 using DortaLia.Services;
+using Comment = DortaLia.Services.Comment;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;

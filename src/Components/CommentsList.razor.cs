@@ -3,6 +3,7 @@ using Microsoft.AspNetCore.Components;
 using Blazor.DownloadFileFast;
 using AntDesign.Charts;
 using DortaLia.Services;
+using Comment = DortaLia.Services.Comment;
 using DortaLia.Shared;
 using Microsoft.Extensions.Logging;
 using Microsoft.AspNetCore.Components.Rendering;

@@ -84,7 +84,7 @@ namespace DortaLia.Components
                 // Renders before the await so the spinner is visible while the request is pending.
                 StateHasChanged();
 
-                var list = await projectService.GetContacts(0, 10, ProjectId);
+                var list = await projectService.GetContacts(_pageIndex, _pageSize, ProjectId);
                 forecasts = list.Data.ToArray();
                 _total = list.TotalCount;
                 isLoading = false;

@@ -10,6 +10,7 @@ namespace DortaLia.Pages.Home;
 /// <summary>
 /// Charts comments, contacts and subscriptions for the project currently selected in GlobalState.
 /// </summary>
+[Route("/")]
 [Route("/home/dashboard")]
 public class Dashboard : ComponentBase
 {

@@ -1,8 +1,6 @@
 using AntDesign;
 using AntDesign.Charts;
 using DortaLia.Components;
-using DortaLia.Extensions;
-using DortaLia.Pages.Products.Integrations;
 using DortaLia.Services;
 using Microsoft.AspNetCore.Components;
 

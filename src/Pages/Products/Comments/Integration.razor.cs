@@ -1,6 +1,5 @@
 using DortaLia.Services;
 using Microsoft.AspNetCore.Components;
-using DortaLia.Extensions;
 using AntDesign.ProLayout;
 using DortaLia.Components;
 using System.Net.Http.Json;
