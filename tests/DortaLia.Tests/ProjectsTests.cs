@@ -1,0 +1,86 @@
+using AntDesign;
+using Bunit;
+using DortaLia.Components;
+using DortaLia.Pages.Projects;
+using Xunit;
+
+namespace DortaLia.Tests;
+
+public class ProjectsTests : TestBase
+{
+    [Fact]
+    public void ProjectAdd_refuses_an_empty_field_then_saves_reloads_and_opens_success()
+    {
+        Api.Answers["POST /projects"] = new { Id = "p3", Name = "News" };
+        var cut = Render<ProjectAdd>();
+        cut.Find("button.ant-btn-primary").Click();
+        Assert.DoesNotContain(Api.Requests, r => r.StartsWith("POST"));
+
+        cut.Instance.Type = new ProjectAdd.NewProject { Name = "News", Url = "news.example", Description = "A news site" };
+        cut.Find("button.ant-btn-primary").Click();
+
+        cut.WaitForAssertion(() => Assert.EndsWith("/projects/p3/success", Uri));
+        Assert.Contains("POST /projects {\"name\":\"News\",\"url\":\"https://news.example\",\"description\":\"A news site\"}", Api.Requests);
+        Assert.Equal("GET /projects", Api.Requests.Last());
+    }
+
+    [Fact]
+    public void ProjectAdd_in_the_drawer_lowers_the_drawer_flag_instead_of_navigating()
+    {
+        Api.Answers["POST /projects"] = new { Id = "p3" };
+        State.ShowDrawer = true;
+        var start = Uri;
+        var cut = Render<ProjectAdd>(p => p.Add(x => x.FromDrawer, true).Add(x => x.Type, new ProjectAdd.NewProject { Name = "a", Url = "b", Description = "c" }));
+        cut.Find("button.ant-btn-primary").Click();
+        cut.WaitForAssertion(() => Assert.False(State.ShowDrawer));
+        Assert.Equal(start, Uri);
+    }
+
+    [Fact]
+    public async Task List_shows_a_card_per_project_deletes_after_confirmation_and_edits()
+    {
+        await LoadProjects();
+        var cut = Render<List>();
+        Assert.Contains("Blog", cut.Markup);
+        Assert.Contains("https://shop.example", cut.Markup);
+
+        await cut.InvokeAsync(() => cut.FindComponents<Popconfirm>()[1].Instance.OnConfirm.InvokeAsync(null));
+        Assert.Contains("DELETE /projects/p2", Api.Requests);
+        Assert.Equal("GET /projects", Api.Requests.Last());
+
+        cut.FindAll(".anticon-edit")[0].Click();
+        Assert.EndsWith("/projects/p1/edit", Uri);
+    }
+
+    [Fact]
+    public void ProjectEdit_loads_the_project_without_its_scheme_and_saves_it_back()
+    {
+        Api.Answers["GET /projects/p1"] = new { Id = "p1", Name = "Blog", Url = "https://blog.example", Description = "My blog" };
+        var cut = Render<ProjectEdit>(p => p.Add(x => x.ProjectId, "p1"));
+        cut.WaitForAssertion(() => Assert.Equal("blog.example", cut.FindAll("input")[1].GetAttribute("value")));
+
+        cut.Instance.Type.Description = "Edited";
+        cut.Find("button.ant-btn-primary").Click();
+
+        cut.WaitForAssertion(() => Assert.EndsWith("/projects/list", Uri));
+        Assert.Contains("PATCH /projects/p1 {\"name\":\"Blog\",\"url\":\"https://blog.example\",\"description\":\"Edited\"}", Api.Requests);
+    }
+
+    [Fact]
+    public async Task ProjectDetail_shows_the_selected_and_the_routed_project()
+    {
+        await LoadProjects();
+        var cut = Render<ProjectDetail>(p => p.Add(x => x.id, "p2"));
+        Assert.Contains("project p1 p2", cut.Markup);
+    }
+
+    [Fact]
+    public void Success_shows_the_created_project()
+    {
+        Api.Answers["GET /projects/p3"] = new { Id = "p3", Name = "News", Url = "https://news.example", Description = "A news site" };
+        var cut = Render<Success>(p => p.Add(x => x.id, "p3"));
+        cut.WaitForAssertion(() => Assert.Contains("https://news.example", cut.Markup));
+        cut.Find("button.ant-btn-primary").Click();
+        Assert.EndsWith("/projects/list", Uri);
+    }
+}
