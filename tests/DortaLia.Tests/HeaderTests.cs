@@ -45,29 +45,29 @@ public class HeaderTests : TestBase
     }
 
     [Fact]
-    public void Header_shows_the_user_and_the_projects_and_its_menu_opens_settings_and_signs_out()
+    public async Task Header_shows_the_user_and_the_projects_and_its_menu_opens_settings_and_signs_out()
     {
         var cut = Render<RightContent>();
         Assert.Contains("Ada Lovelace", cut.Markup);
         cut.WaitForAssertion(() => Assert.Equal("p1", State.ProjectId));
 
-        cut.InvokeAsync(() => cut.Instance.handleProjectChange(new Project { Id = "p2" }));
+        await cut.InvokeAsync(() => cut.Instance.handleProjectChange(new Project { Id = "p2" }));
         Assert.Equal("p2", State.ProjectId);
 
-        cut.Instance.HandleSelectUser(new MenuItem { Key = "setting" });
+        await cut.InvokeAsync(() => cut.Instance.HandleSelectUser(new MenuItem { Key = "setting" }));
         Assert.EndsWith("/account/", Uri);
-        cut.Instance.HandleSelectUser(new MenuItem { Key = "logout" });
+        await cut.InvokeAsync(() => cut.Instance.HandleSelectUser(new MenuItem { Key = "logout" }));
         Assert.EndsWith("/authentication/logout", Uri);
     }
 
     [Fact]
-    public void Layout_shows_ProjectAdd_in_the_drawer_while_the_state_asks_for_it()
+    public async Task Layout_shows_ProjectAdd_in_the_drawer_while_the_state_asks_for_it()
     {
         var cut = Render<MainLayout>(p => p.Add(x => x.Body, "page"));
         var drawer = cut.FindComponent<Drawer>();
         Assert.False(drawer.Instance.Visible);
         Assert.True(drawer.FindComponent<ProjectAdd>().Instance.FromDrawer);
-        cut.InvokeAsync(() => State.ShowDrawer = true);
+        await cut.InvokeAsync(() => State.ShowDrawer = true);
         Assert.True(drawer.Instance.Visible);
     }
 
@@ -81,9 +81,9 @@ public class HeaderTests : TestBase
         Assert.Contains("subscribe (1)", cut.Markup);
 
         cut.Find(".ant-list-item").Click();
-        Assert.Contains("POST /notification/read {\"ids\":[\"n1\"]}", Api.Requests);
+        cut.WaitForAssertion(() => Assert.Contains("POST /notification/read {\"ids\":[\"n1\"]}", Api.Requests));
         cut.FindAll("button").First(b => b.TextContent.Contains("Clear comments")).Click();
-        Assert.Contains("PATCH /notification/all/comments", Api.Requests);
+        cut.WaitForAssertion(() => Assert.Contains("PATCH /notification/all/comments", Api.Requests));
         cut.FindAll("button").First(b => b.TextContent.Contains("View more")).Click();
         Assert.EndsWith("/home/notifications", Uri);
     }
@@ -94,9 +94,9 @@ public class HeaderTests : TestBase
         var gid = Guid.NewGuid();
         var cut = Render<HeaderNotifications>(p => p.Add(x => x.Gid, gid));
         cut.Render(p => p.Add(x => x.Gid, gid));
-        Assert.Single(Api.Requests, "GET /notification");
+        cut.WaitForAssertion(() => Assert.Single(Api.Requests, "GET /notification"));
         cut.Render(p => p.Add(x => x.Gid, Guid.NewGuid()));
-        Assert.Equal(2, Api.Requests.Count(r => r == "GET /notification"));
+        cut.WaitForAssertion(() => Assert.Equal(2, Api.Requests.Count(r => r == "GET /notification")));
     }
 
     /// <summary>

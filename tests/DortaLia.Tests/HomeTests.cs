@@ -60,19 +60,19 @@ public class HomeTests : TestBase
         cut.WaitForAssertion(() => Assert.Equal(3, cut.FindAll("tbody tr").Count));
 
         cut.FindAll("tbody button")[0].Click();
-        Assert.Contains("POST /notification/read {\"ids\":[\"n1\"]}", Api.Requests);
+        cut.WaitForAssertion(() => Assert.Contains("POST /notification/read {\"ids\":[\"n1\"]}", Api.Requests));
 
         foreach (var box in cut.FindAll("tbody input[type=checkbox]")) box.Change(true);
         cut.WaitForAssertion(() => Assert.Equal(3, cut.FindAll(".ant-tag").Count));
         cut.Find(".ant-tag .anticon-close").Click();
         cut.FindAll("button").Last(b => b.TextContent.Trim() == "Mark as read").Click();
-        Assert.Contains("POST /notification/read {\"ids\":[\"n2\",\"n3\"]}", Api.Requests);
+        cut.WaitForAssertion(() => Assert.Contains("POST /notification/read {\"ids\":[\"n2\",\"n3\"]}", Api.Requests));
 
         cut.FindAll("button").First(b => b.TextContent.Trim() == "Read").Click();
         cut.WaitForAssertion(() => Assert.Contains("Seen", cut.Markup));
         Assert.Empty(cut.FindAll("tbody button"));
         cut.FindAll("button").First(b => b.TextContent.Trim() == "All").Click();
-        Assert.Equal("GET /notification/list?pageIndex=1&pageSize=10", Api.Requests.Last());
+        cut.WaitForAssertion(() => Assert.Equal("GET /notification/list?pageIndex=1&pageSize=10", Api.Requests.Last()));
     }
 
     [Fact]
@@ -84,10 +84,10 @@ public class HomeTests : TestBase
         cut.WaitForAssertion(() => Assert.Contains("Welcome", cut.Markup));
 
         cut.FindAll("tbody button")[1].Click();
-        Assert.Contains("POST /messages/read {\"ids\":[\"s2\"]}", Api.Requests);
+        cut.WaitForAssertion(() => Assert.Contains("POST /messages/read {\"ids\":[\"s2\"]}", Api.Requests));
         foreach (var box in cut.FindAll("tbody input[type=checkbox]")) box.Change(true);
         cut.FindAll("button").Last(b => b.TextContent.Trim() == "Mark as read").Click();
-        Assert.Contains("POST /messages/read {\"ids\":[\"s1\",\"s2\"]}", Api.Requests);
+        cut.WaitForAssertion(() => Assert.Contains("POST /messages/read {\"ids\":[\"s1\",\"s2\"]}", Api.Requests));
 
         cut.FindAll("button").First(b => b.TextContent.Trim() == "Read").Click();
         cut.WaitForAssertion(() => Assert.Contains("Old", cut.Markup));
@@ -101,7 +101,7 @@ public class HomeTests : TestBase
         cut.Find("textarea").Input("Please add a feature");
         cut.Find("textarea").Change("Please add a feature");
         cut.FindAll("button").First(b => b.TextContent.Trim() == "Send").Click();
-        Assert.Contains("POST /message {\"text\":\"Please add a feature\"}", Api.Requests);
+        cut.WaitForAssertion(() => Assert.Contains("POST /message {\"text\":\"Please add a feature\"}", Api.Requests));
     }
 
     [Fact]

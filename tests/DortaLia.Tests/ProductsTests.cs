@@ -39,8 +39,8 @@ public class ProductsTests : TestBase
         Assert.Equal("Cid", threads[1].QuerySelector(".authorname")!.TextContent);
 
         await Confirm(cut.FindComponents<CommentComponent>().Single(c => c.Instance.context.Id == "c2").FindComponent<Popconfirm>());
-        Assert.Contains("DELETE /comments?projectId=p1&page=pg1&id=c2", Api.Requests);
-        Assert.Equal("GET /comments?projectId=p1&page=pg1", Api.Requests.Last());
+        cut.WaitForAssertion(() => Assert.Contains("DELETE /comments?projectId=p1&page=pg1&id=c2", Api.Requests));
+        cut.WaitForAssertion(() => Assert.Equal("GET /comments?projectId=p1&page=pg1", Api.Requests.Last()));
     }
 
     [Fact]
@@ -106,8 +106,8 @@ public class ProductsTests : TestBase
         cut.WaitForAssertion(() => Assert.Contains("Eleventh", cut.Markup));
 
         await Confirm(cut.FindComponents<Popconfirm>()[0]);
-        Assert.Contains("DELETE /contacts?projectId=p1&id=m11", Api.Requests);
-        Assert.Equal("GET /contacts?pageIndex=2&pageSize=10&projectId=p1", Api.Requests.Last());
+        cut.WaitForAssertion(() => Assert.Contains("DELETE /contacts?projectId=p1&id=m11", Api.Requests));
+        cut.WaitForAssertion(() => Assert.Equal("GET /contacts?pageIndex=2&pageSize=10&projectId=p1", Api.Requests.Last()));
     }
 
     [Fact]
@@ -126,8 +126,8 @@ public class ProductsTests : TestBase
         Assert.Equal(new[] { "m1", "m3" }, cut.FindAll(".ant-tag").Select(t => t.TextContent.Trim()));
 
         await Confirm(cut.FindComponents<Popconfirm>().Last());
-        Assert.Equal(new[] { "DELETE /contacts?projectId=p1&id=m1", "DELETE /contacts?projectId=p1&id=m3" }, Api.Requests.Where(r => r.StartsWith("DELETE")));
-        Assert.Empty(cut.FindAll(".ant-tag"));
+        cut.WaitForAssertion(() => Assert.Equal(new[] { "DELETE /contacts?projectId=p1&id=m1", "DELETE /contacts?projectId=p1&id=m3" }, Api.Requests.Where(r => r.StartsWith("DELETE"))));
+        cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".ant-tag")));
     }
 
     [Fact]
@@ -144,11 +144,11 @@ public class ProductsTests : TestBase
         cut.WaitForAssertion(() => Assert.Contains("bob@mail.example", cut.Markup));
 
         await Confirm(cut.FindComponents<Popconfirm>()[1]);
-        Assert.Contains("DELETE /subscriptions?projectId=p1&id=bob@mail.example", Api.Requests);
+        cut.WaitForAssertion(() => Assert.Contains("DELETE /subscriptions?projectId=p1&id=bob@mail.example", Api.Requests));
 
         cut.FindAll("tbody input[type=checkbox]")[0].Change(true);
         await Confirm(cut.FindComponents<Popconfirm>().Last());
-        Assert.Contains("DELETE /subscriptions?projectId=p1&id=ann@mail.example", Api.Requests);
+        cut.WaitForAssertion(() => Assert.Contains("DELETE /subscriptions?projectId=p1&id=ann@mail.example", Api.Requests));
 
         cut.FindAll("button").Last().Click();
         cut.WaitForAssertion(() => Assert.Contains(Js.Calls, c => c.Identifier == "blazorDownloadFileFast.download"));

@@ -20,8 +20,8 @@ public class ProjectsTests : TestBase
         cut.Find("button.ant-btn-primary").Click();
 
         cut.WaitForAssertion(() => Assert.EndsWith("/projects/p3/success", Uri));
-        Assert.Contains("POST /projects {\"name\":\"News\",\"url\":\"https://news.example\",\"description\":\"A news site\"}", Api.Requests);
-        Assert.Equal("GET /projects", Api.Requests.Last());
+        cut.WaitForAssertion(() => Assert.Contains("POST /projects {\"name\":\"News\",\"url\":\"https://news.example\",\"description\":\"A news site\"}", Api.Requests));
+        cut.WaitForAssertion(() => Assert.Equal("GET /projects", Api.Requests.Last()));
     }
 
     [Fact]
@@ -45,8 +45,8 @@ public class ProjectsTests : TestBase
         Assert.Contains("https://shop.example", cut.Markup);
 
         await cut.InvokeAsync(() => cut.FindComponents<Popconfirm>()[1].Instance.OnConfirm.InvokeAsync(null));
-        Assert.Contains("DELETE /projects/p2", Api.Requests);
-        Assert.Equal("GET /projects", Api.Requests.Last());
+        cut.WaitForAssertion(() => Assert.Contains("DELETE /projects/p2", Api.Requests));
+        cut.WaitForAssertion(() => Assert.Equal("GET /projects", Api.Requests.Last()));
 
         cut.FindAll(".anticon-edit")[0].Click();
         Assert.EndsWith("/projects/p1/edit", Uri);
@@ -63,7 +63,7 @@ public class ProjectsTests : TestBase
         cut.Find("button.ant-btn-primary").Click();
 
         cut.WaitForAssertion(() => Assert.EndsWith("/projects/list", Uri));
-        Assert.Contains("PATCH /projects/p1 {\"name\":\"Blog\",\"url\":\"https://blog.example\",\"description\":\"Edited\"}", Api.Requests);
+        cut.WaitForAssertion(() => Assert.Contains("PATCH /projects/p1 {\"name\":\"Blog\",\"url\":\"https://blog.example\",\"description\":\"Edited\"}", Api.Requests));
     }
 
     [Fact]
