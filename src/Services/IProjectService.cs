@@ -13,7 +13,6 @@ public interface IProjectService
     Task SetRead(string[] ids);
     Task SetRead(string type);
     Task SetMessageRead(string[] ids);
-    Task SetMessageRead(string type);
     Task<List<Project>> GetProjects();
     Task<Project> GetProject(string id);
     Task<Project> AddProject(object data);
