@@ -43,8 +43,15 @@ public class ButtonSpinner : ComponentBase
         isExecuting = true;
         // Re-render before awaiting so the spinner shows during the call.
         StateHasChanged();
-        await Delegate();
-        isExecuting = false;
-        StateHasChanged();
+        try
+        {
+            await Delegate();
+        }
+        finally
+        {
+            // The button comes back even when Delegate throws.
+            isExecuting = false;
+            StateHasChanged();
+        }
     }
 }

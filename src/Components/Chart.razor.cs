@@ -95,8 +95,8 @@ chart1 = (AntDesign.Charts.Line)__value;
                 StateHasChanged();
                 data = await projectService.GetStats(ProjectId);
                 // Entries are compared exactly, without trimming, so "comment, contact" does not
-                // select contact.
-                var types = Types.Split(",");
+                // select contact; without Types no series is selected.
+                var types = (Types ?? "").Split(",");
 
                 var comments = FillIn(data.Comments, "comment");
                 Console.WriteLine(System.Text.Json.JsonSerializer.Serialize(comments));

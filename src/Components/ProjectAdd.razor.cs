@@ -5,7 +5,7 @@ using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.JSInterop;
 
 namespace DortaLia.Components;
-public partial class ProjectAdd
+public partial class ProjectAdd : IDisposable
 {
     [Inject]
     public ILogger<ProjectAdd> logger { get; set; }
@@ -20,7 +20,8 @@ public partial class ProjectAdd
         logger.LogInformation(Type.Name);
         logger.LogInformation(Type.Url);
         logger.LogInformation(Type.Description);
-        Type.Url = ("https://" + Type.Url);
+        // A url that holds its scheme already, or one prefixed by a failed save, is kept as it is.
+        Type.Url = Type.Url.Contains("://") ? Type.Url : ("https://" + Type.Url);
         var result = await service.AddProject(Type);
         // Projects are reloaded before leaving so the list already includes the new entry.
         await State.ReloadProjects();
@@ -62,12 +63,16 @@ public partial class ProjectAdd
     {
        
         // Re-renders whenever the shared state changes.
-        State.Observe((a) =>
+        State.Observe(observer = (a) =>
         {
             StateHasChanged();
         });
         return base.OnInitializedAsync();
     }
+
+    private Action<GlobalState> observer;
+
+    public void Dispose() => State.Unobserve(observer);
 
     [Inject]
     private IMessageService _message { get; set; }

@@ -30,7 +30,7 @@ namespace DortaLia.Components
 
             // Each state notification replaces the local project list and re-renders. The new Gid
             // is only logged.
-            State.Observe(x =>
+            State.Observe(observer = x =>
             {
                 projects = x.Projects;
                 Console.WriteLine($"current guid {gid},new guid {x.Gid}");
@@ -47,6 +47,14 @@ namespace DortaLia.Components
             // Assigned again after the awaited reload so the list is current even if no
             // notification arrives.
             projects = State.Projects;
+        }
+
+        private Action<GlobalState> observer;
+
+        protected override void Dispose(bool disposing)
+        {
+            State.Unobserve(observer);
+            base.Dispose(disposing);
         }
         
         

@@ -83,8 +83,11 @@ public class GlobalState
     public async Task ReloadProjects(){
         IsLoading = true;
         Gid = Guid.NewGuid();
-        Projects = await _projectService.GetProjects();
-        IsLoading = false;
+        try{
+            Projects = await _projectService.GetProjects();
+        }finally{
+            IsLoading = false;
+        }
         // With an empty list the previous ProjectId is left as it was.
         if(Projects.Any()){
             ProjectId = Projects.FirstOrDefault().Id;
@@ -100,9 +103,9 @@ public class GlobalState
         set
         {
             _projectId = value;
-            // Async observers are blocked on one at a time and finish before the synchronous
-            // observers run.
-            changes2.ForEach(x=>x(this).GetAwaiter().GetResult());
+            // Async observers are started one at a time and not waited for, as the browser's single
+            // thread cannot block on them; the synchronous observers run right after.
+            changes2.ForEach(x=>x(this));
             foreach (var item in changes)
             {
                 item(this);
@@ -114,11 +117,16 @@ public class GlobalState
 
 
     /// <summary>
-    /// Observers are only added, never removed, and duplicates are kept.
+    /// Duplicates are kept; a component removes its observer with Unobserve when it is disposed.
     /// </summary>
     public void Observe(Action<GlobalState> onChange)
     {
         this.changes.Add(onChange);
+    }
+
+    public void Unobserve(Action<GlobalState> onChange)
+    {
+        this.changes.Remove(onChange);
     }
 
     public void Observe(Func<GlobalState, Task> onChange)

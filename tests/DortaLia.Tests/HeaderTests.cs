@@ -61,6 +61,17 @@ public class HeaderTests : TestBase
     }
 
     [Fact]
+    public void Picking_a_project_does_not_wait_on_an_observer_that_is_still_busy()
+    {
+        var busy = new TaskCompletionSource();
+        State.Observe(async (GlobalState _) => await busy.Task);
+        var pick = Task.Run(() => State.ProjectId = "p2");
+        var picked = pick.Wait(TimeSpan.FromSeconds(5));
+        busy.SetResult();
+        Assert.True(picked);
+    }
+
+    [Fact]
     public async Task Layout_shows_ProjectAdd_in_the_drawer_while_the_state_asks_for_it()
     {
         var cut = Render<MainLayout>(p => p.Add(x => x.Body, "page"));

@@ -47,6 +47,15 @@ public class HomeTests : TestBase
         cut.WaitForAssertion(() => Assert.Contains("GET /stats?projectId=p2", Api.Requests));
     }
 
+    [Fact]
+    public void Chart_without_types_draws_no_series_instead_of_failing()
+    {
+        AnswerStats();
+        var cut = Render<Chart>(p => p.Add(x => x.ProjectId, "p1"));
+        cut.WaitForAssertion(() => Assert.Single(cut.FindAll(".line-chart")));
+        Assert.Empty(cut.FindAll(".line-chart tbody tr"));
+    }
+
     private static NoticeResult Notices(params NoticeItem[] items) => new() { TotalCount = 12, Data = items.ToList() };
 
     [Fact]

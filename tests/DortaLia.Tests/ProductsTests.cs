@@ -70,6 +70,7 @@ public class ProductsTests : TestBase
         cut.WaitForAssertion(() => Assert.Contains("just-protect", cut.Find("textarea").GetAttribute("value")));
         Assert.DoesNotContain("page=", cut.Find("textarea").GetAttribute("value"));
         Assert.Contains("https://cdn.widgets.example/protect-widget/bundle.js", cut.Find("textarea").GetAttribute("value"));
+        await LeaveAndPickAnotherProject();
     }
 
     [Theory]
@@ -85,6 +86,7 @@ public class ProductsTests : TestBase
         cut.WaitForAssertion(() => Assert.Contains("GET /stats?projectId=p1", Api.Requests));
         Assert.Equal(series, cut.FindComponent<Chart>().Instance.Types);
         Assert.All(cut.FindAll(".line-chart tbody tr"), r => Assert.EndsWith("0" + series, r.TextContent));
+        await LeaveAndPickAnotherProject();
     }
 
     [Fact]
@@ -108,6 +110,7 @@ public class ProductsTests : TestBase
         await Confirm(cut.FindComponents<Popconfirm>()[0]);
         cut.WaitForAssertion(() => Assert.Contains("DELETE /contacts?projectId=p1&id=m11", Api.Requests));
         cut.WaitForAssertion(() => Assert.Equal("GET /contacts?pageIndex=2&pageSize=10&projectId=p1", Api.Requests.Last()));
+        await LeaveAndPickAnotherProject();
     }
 
     [Fact]

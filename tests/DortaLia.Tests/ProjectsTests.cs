@@ -25,6 +25,19 @@ public class ProjectsTests : TestBase
     }
 
     [Fact]
+    public async Task ProjectAdd_gives_the_button_back_after_a_failed_save_and_keeps_a_typed_scheme_once()
+    {
+        var cut = Render<ProjectAdd>(p => p.Add(x => x.Type, new ProjectAdd.NewProject { Name = "News", Url = "https://news.example", Description = "A news site" }));
+        await Assert.ThrowsAnyAsync<System.Text.Json.JsonException>(() => cut.Find("button.ant-btn-primary").ClickAsync(new()));
+        Assert.Empty(cut.FindAll(".ant-spin"));
+
+        Api.Answers["POST /projects"] = new { Id = "p3" };
+        cut.Find("button.ant-btn-primary").Click();
+        cut.WaitForAssertion(() => Assert.EndsWith("/projects/p3/success", Uri));
+        Assert.All(Api.Requests.Where(r => r.StartsWith("POST")), r => Assert.Contains("\"url\":\"https://news.example\"", r));
+    }
+
+    [Fact]
     public void ProjectAdd_in_the_drawer_lowers_the_drawer_flag_instead_of_navigating()
     {
         Api.Answers["POST /projects"] = new { Id = "p3" };
@@ -72,6 +85,7 @@ public class ProjectsTests : TestBase
         await LoadProjects();
         var cut = Render<ProjectDetail>(p => p.Add(x => x.id, "p2"));
         Assert.Contains("project p1 p2", cut.Markup);
+        await LeaveAndPickAnotherProject();
     }
 
     [Fact]

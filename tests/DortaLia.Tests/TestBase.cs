@@ -89,4 +89,14 @@ public abstract class TestBase : BunitContext
     /// Loads the projects as the header does at start, which selects the first one.
     /// </summary>
     protected async Task LoadProjects() => await State.ReloadProjects();
+
+    /// <summary>
+    /// Leaves the rendered pages, then changes the project off the renderer's thread: a left page
+    /// that still observes the state would be asked to render there, which throws.
+    /// </summary>
+    protected async Task LeaveAndPickAnotherProject()
+    {
+        await DisposeComponentsAsync();
+        State.ProjectId = "p2";
+    }
 }

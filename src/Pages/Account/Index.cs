@@ -13,7 +13,7 @@ namespace DortaLia.Pages.Account
     /// header and on the matching card's action area.
     /// </summary>
     [Route("/account/")]
-    public class Index : ComponentBase
+    public class Index : ComponentBase, IDisposable
     {
         /// <summary>
         /// Shared action link fragment; its sequence number 56 sits above every number used in
@@ -219,10 +219,13 @@ namespace DortaLia.Pages.Account
         protected override void OnInitialized()
         {
             base.OnInitialized();
-            // The callback is registered on every initialization and never removed here, so the
-            // state keeps a reference to this component after navigation away.
-            state.Observe(v => { StateHasChanged(); });
+            // The callback is registered on every initialization and removed again in Dispose.
+            state.Observe(observer = v => { StateHasChanged(); });
         }
+
+        private Action<GlobalState> observer;
+
+        public void Dispose() => state.Unobserve(observer);
 
         /// <summary>
         /// One pricing plan; Name doubles as the identity used for the current-plan check and the

@@ -12,7 +12,7 @@ namespace DortaLia.Pages.Home;
 /// </summary>
 [Route("/")]
 [Route("/home/dashboard")]
-public class Dashboard : ComponentBase
+public class Dashboard : ComponentBase, IDisposable
 {
 
     private string? projectId;
@@ -66,7 +66,7 @@ public class Dashboard : ComponentBase
     protected override void OnInitialized()
     {
         projectId = state.ProjectId;
-        state.Observe(v =>
+        state.Observe(observer = v =>
         {
             projectId = v.ProjectId;
             // Needed because the callback does not come from a Blazor event, so the new ProjectId
@@ -74,5 +74,9 @@ public class Dashboard : ComponentBase
             StateHasChanged();
         });
     }
+
+    private Action<GlobalState> observer;
+
+    public void Dispose() => state.Unobserve(observer);
 
 }

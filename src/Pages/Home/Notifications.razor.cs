@@ -16,7 +16,7 @@ namespace DortaLia.Pages.Home;
 /// rather than a computed one.
 /// </summary>
 [Route("/home/notifications")]
-public class Notifications : ComponentBase
+public class Notifications : ComponentBase, IDisposable
 {    NoticeItem[] forecasts = Array.Empty<NoticeItem>();
     IEnumerable<NoticeItem> selectedRows = new List<NoticeItem>();
     ITable table;
@@ -214,9 +214,13 @@ public class Notifications : ComponentBase
     /// </summary>
     protected override async Task OnInitializedAsync()
     {
-        state.Observe(v => StateHasChanged());
+        state.Observe(observer = v => StateHasChanged());
         await Reload();
     }
+
+    private Action<GlobalState> observer;
+
+    public void Dispose() => state.Unobserve(observer);
 
     /// <summary>
     /// The query model is ignored; paging comes from the fields that the table's two-way bindings

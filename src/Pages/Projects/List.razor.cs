@@ -16,7 +16,7 @@ namespace DortaLia.Pages.Projects;
 /// service query.
 /// </summary>
 [Route("/projects/list")]
-public class List : ComponentBase
+public class List : ComponentBase, IDisposable
 {
     [Inject] private IMessageService _message { get; set; }
     [Inject] private IProjectService _projectService { get; set; }
@@ -248,7 +248,7 @@ public class List : ComponentBase
     {
         _logger.LogInformation("OnInitialized");
         base.OnInitialized();
-        _state.Observe(v =>
+        _state.Observe(observer = v =>
         {
             _data = v.Projects;
             // Required because the callback comes from outside Blazor's event pipeline, which
@@ -256,6 +256,10 @@ public class List : ComponentBase
             StateHasChanged();
         });
     }
+
+    private Action<GlobalState> observer;
+
+    public void Dispose() => _state.Unobserve(observer);
 
 
     /// <summary>

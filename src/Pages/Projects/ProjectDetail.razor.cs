@@ -9,7 +9,7 @@ namespace DortaLia.Pages.Projects;
 /// differ.
 /// </summary>
 [Route("/projects/{id}")]
-public class ProjectDetail : ComponentBase
+public class ProjectDetail : ComponentBase, IDisposable
 {
 
     [Parameter]
@@ -33,9 +33,13 @@ public class ProjectDetail : ComponentBase
     protected override void OnInitialized()
     {
         base.OnInitialized();
-        state.Observe(v =>
+        state.Observe(observer = v =>
         {
             StateHasChanged();
         });
     }
+
+    private Action<GlobalState> observer;
+
+    public void Dispose() => state.Unobserve(observer);
 }

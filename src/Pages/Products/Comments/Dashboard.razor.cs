@@ -6,7 +6,7 @@ using Microsoft.AspNetCore.Components;
 
 namespace DortaLia.Pages.Products.Comments;
 
-public partial class Dashboard : ComponentBase
+public partial class Dashboard : ComponentBase, IDisposable
 {
     private string projectId;
 
@@ -18,12 +18,16 @@ public partial class Dashboard : ComponentBase
         // Start from the current selection so the chart has a project before any change is
         // published.
         projectId = state.ProjectId;
-        // The callback is never removed, so it keeps firing for the lifetime of the state object.
-        state.Observe(v =>
+        // The callback is removed in Dispose, when the page is left.
+        state.Observe(observer = v =>
         {
             projectId = v.ProjectId;
             StateHasChanged();
         });
     }
+
+    private Action<GlobalState> observer;
+
+    public void Dispose() => state.Unobserve(observer);
 
 }

@@ -6,7 +6,7 @@ using System.Net.Http.Json;
 
 namespace DortaLia.Pages.Products.Comments;
 
-public partial class Integration : ComponentBase
+public partial class Integration : ComponentBase, IDisposable
 {
     /// <summary>
     /// The first entry refers to a static field declared below; static fields are initialized
@@ -30,7 +30,11 @@ public partial class Integration : ComponentBase
     {
         // The only job here is re-rendering when shared state changes, because the markup reads
         // state.ProjectId directly.
-        state.Observe(s => StateHasChanged());
+        state.Observe(observer = s => StateHasChanged());
     }
+
+    private Action<GlobalState> observer;
+
+    public void Dispose() => state.Unobserve(observer);
 
 }

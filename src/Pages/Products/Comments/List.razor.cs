@@ -5,7 +5,7 @@ using DortaLia.Components;
 
 namespace DortaLia.Pages.Products.Comments;
 
-public partial class List : ComponentBase
+public partial class List : ComponentBase, IDisposable
 {
     private string projectId;
     private string selectedPage;
@@ -21,7 +21,7 @@ public partial class List : ComponentBase
         projectId = state.ProjectId;
         // Project and loading flag are copied locally so both child lists receive the same values
         // on each render.
-        state.Observe(v =>
+        state.Observe(observer = v =>
         {
             projectId = v.ProjectId;
             isLoading = v.IsLoading;
@@ -31,5 +31,9 @@ public partial class List : ComponentBase
             StateHasChanged();
         });
     }
+
+    private Action<GlobalState> observer;
+
+    public void Dispose() => state.Unobserve(observer);
 
 }

@@ -11,7 +11,7 @@ namespace DortaLia.Pages.Products.Contact;
 /// is not wrapped in a Card.
 /// </summary>
 [Route("/products/contact/dashboard")]
-public class Dashboard : ComponentBase
+public class Dashboard : ComponentBase, IDisposable
 {
     [Inject]
     private GlobalState state { get; set; }
@@ -69,7 +69,7 @@ public class Dashboard : ComponentBase
         // it at once.
         projectId = state.ProjectId;
 
-        state.Observe(v =>
+        state.Observe(observer = v =>
         {
             // Field update must precede StateHasChanged, otherwise the render would still pass the
             // old project id.
@@ -77,4 +77,8 @@ public class Dashboard : ComponentBase
             StateHasChanged();
         });
     }
+
+    private Action<GlobalState> observer;
+
+    public void Dispose() => state.Unobserve(observer);
 }

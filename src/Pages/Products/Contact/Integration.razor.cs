@@ -12,7 +12,7 @@ namespace DortaLia.Pages.Products.Contact;
 /// IntegrationType.Contact.
 /// </summary>
 [Route("/products/contact/integration")]
-public class Integration : ComponentBase
+public class Integration : ComponentBase, IDisposable
 {
     [Inject] private ILogger<Integration> logger { get; set; }
     [Inject] private IProjectService projectService { get; set; }
@@ -97,9 +97,13 @@ public class Integration : ComponentBase
     {
         // The observer only triggers a render; the project id is picked up from state inside
         // BuildRenderTree.
-        state.Observe(s =>
+        state.Observe(observer = s =>
         {
             StateHasChanged();
         });
     }
+
+    private Action<GlobalState> observer;
+
+    public void Dispose() => state.Unobserve(observer);
 }

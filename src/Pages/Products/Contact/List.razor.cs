@@ -10,7 +10,7 @@ namespace DortaLia.Pages.Products.Contact;
 /// Contact list for the selected project, with the loading flag taken from the shared state.
 /// </summary>
 [Route("/products/contact/list")]
-public class List : ComponentBase
+public class List : ComponentBase, IDisposable
 {
     /// <summary>
     /// Mirrors state.IsLoading and is forwarded to ContactList, which receives it as IsLoading.
@@ -83,11 +83,15 @@ public class List : ComponentBase
 
         // A single callback updates project and loading together, so one re-render passes a
         // consistent pair to ContactList.
-        state.Observe(v =>
+        state.Observe(observer = v =>
         {
             projectId = v.ProjectId;
             isLoading = v.IsLoading;
             StateHasChanged();
         });
     }
+
+    private Action<GlobalState> observer;
+
+    public void Dispose() => state.Unobserve(observer);
 }

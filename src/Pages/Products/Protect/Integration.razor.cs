@@ -12,7 +12,7 @@ namespace DortaLia.Pages.Products.Protect;
 /// IntegrationComponent and re-renders whenever the shared selection changes.
 /// </summary>
 [Route("/products/protect/integration")]
-public class Integration : ComponentBase
+public class Integration : ComponentBase, IDisposable
 {
     [Inject] private ILogger<Integration> logger { get; set; }
     [Inject] private IProjectService projectService { get; set; }
@@ -88,9 +88,13 @@ public class Integration : ComponentBase
     {
         // The callback ignores the state it gets and only forces a re-render; BuildRenderTree then
         // reads state.ProjectId itself.
-        state.Observe(s =>
+        state.Observe(observer = s =>
         {
             StateHasChanged();
         });
     }
+
+    private Action<GlobalState> observer;
+
+    public void Dispose() => state.Unobserve(observer);
 }

@@ -10,7 +10,7 @@ namespace DortaLia.Pages.Products.Protect;
 /// Usage chart for the protection feature, scoped to the selected project.
 /// </summary>
 [Route("/products/protect/dashboard")]
-public class List : ComponentBase
+public class List : ComponentBase, IDisposable
 {
     [Inject] private GlobalState state { get; set; } = default!;
 
@@ -76,10 +76,14 @@ public class List : ComponentBase
 
         // Assign before StateHasChanged so the re-render passes the new project to Chart; the
         // reverse order would render the previous one.
-        state.Observe(v =>
+        state.Observe(observer = v =>
         {
             projectId = v.ProjectId;
             StateHasChanged();
         });
     }
+
+    private Action<GlobalState> observer;
+
+    public void Dispose() => state.Unobserve(observer);
 }

@@ -10,7 +10,7 @@ namespace DortaLia.Pages.Products.Subscribe
     /// Subscription chart page for the project currently selected in GlobalState.
     /// </summary>
     [Route("/products/subscribe/dashboard")]
-    public class Dashboard : ComponentBase
+    public class Dashboard : ComponentBase, IDisposable
     {
         /// <summary>
         /// Local copy of the selected project, refreshed by the state observer so the chart gets
@@ -84,7 +84,11 @@ namespace DortaLia.Pages.Products.Subscribe
             projectId = state.ProjectId;
             // Assigning before StateHasChanged makes the queued render use the new project id; the
             // reverse order would render the old one.
-            state.Observe(v => { projectId = v.ProjectId; StateHasChanged(); });
+            state.Observe(observer = v => { projectId = v.ProjectId; StateHasChanged(); });
         }
+
+        private Action<GlobalState> observer;
+
+        public void Dispose() => state.Unobserve(observer);
     }
 }

@@ -12,7 +12,7 @@ namespace DortaLia.Pages.Products.Subscribe
     /// Shows the integration snippet for the selected project.
     /// </summary>
     [Route("/products/subscribe/integration")]
-    public class Integration : ComponentBase
+    public class Integration : ComponentBase, IDisposable
     {
         /// <summary>
         /// Action link fragment; sequence numbers 30 and 31 lie beyond those in BuildRenderTree,
@@ -96,10 +96,14 @@ namespace DortaLia.Pages.Products.Subscribe
         {
             // A bare re-render is enough here because BuildRenderTree reads the project id from
             // state itself.
-            state.Observe((s) =>
+            state.Observe(observer = (s) =>
             {
                 StateHasChanged();
             });
         }
+
+        private Action<GlobalState> observer;
+
+        public void Dispose() => state.Unobserve(observer);
     }
 }

@@ -11,7 +11,7 @@ namespace DortaLia.Pages.Products.Subscribe
     /// Subscriber list page for the project selected in GlobalState.
     /// </summary>
     [Route("/products/subscribe/list")]
-    public class List : ComponentBase
+    public class List : ComponentBase, IDisposable
     {
         [Inject] private GlobalState state { get; set; }
         /// <summary>
@@ -81,8 +81,12 @@ namespace DortaLia.Pages.Products.Subscribe
             base.OnInitialized();
             projectId = state.ProjectId;
             // The id is stored before StateHasChanged so the re-render passes the new project to
-            // SubscribeList; the callback is never unregistered here.
-            state.Observe(v => { projectId = v.ProjectId; StateHasChanged(); });
+            // SubscribeList; the callback is unregistered in Dispose.
+            state.Observe(observer = v => { projectId = v.ProjectId; StateHasChanged(); });
         }
+
+        private Action<GlobalState> observer;
+
+        public void Dispose() => state.Unobserve(observer);
     }
 }
