@@ -48,8 +48,8 @@ StateHasChanged();
             // chartdata.
             if(!isLoading){
             __builder2.OpenComponent<AntDesign.Charts.Line>(15);
-            __builder2.AddAttribute(16, "Data", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Object>(chartdata));
-            __builder2.AddAttribute(17, "Config", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<AntDesign.Charts.LineConfig>(chartconfig));
+            __builder2.AddAttribute(16, "Data", chartdata);
+            __builder2.AddAttribute(17, "Config", chartconfig);
             __builder2.AddComponentReferenceCapture(18, (__value) => {
 chart1 = (AntDesign.Charts.Line)__value;
             } );

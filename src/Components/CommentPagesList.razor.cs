@@ -49,7 +49,7 @@ namespace DortaLia.Components
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenComponent<AntList<CommentPage>>(0);
-            builder.AddAttribute(1, "DataSource", (IEnumerable<CommentPage>)_pages);
+            builder.AddAttribute(1, "DataSource", _pages);
             builder.AddAttribute(2, "ItemLayout", ListItemLayout.Horizontal);
             builder.AddAttribute(3, "Loading", isLoading || IsLoading);
             builder.AddAttribute(4, "Grid", _listGridType);

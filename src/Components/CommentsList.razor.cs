@@ -38,7 +38,7 @@ namespace DortaLia.Components
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenComponent<AntList<Comment>>(0);
-            builder.AddAttribute(1, "DataSource", (IEnumerable<Comment>)_comments);
+            builder.AddAttribute(1, "DataSource", _comments);
             builder.AddAttribute(2, "ItemLayout", ListItemLayout.Vertical);
             builder.AddAttribute(3, "Loading", IsLoading || isLoading);
             builder.AddAttribute(4, "NoResult", "No data");

@@ -120,7 +120,7 @@ namespace DortaLia.Components
                     __builder3.OpenComponent<AntDesign.SpaceItem>(6);
                     __builder3.AddAttribute(7, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder4) => {
                         __builder4.OpenComponent<AntDesign.Select<string, Project>>(8);
-                        __builder4.AddAttribute(9, "DataSource", (IEnumerable<Project>)projects);
+                        __builder4.AddAttribute(9, "DataSource", projects);
                         __builder4.AddAttribute(10, "LabelName", "Name");
                         __builder4.AddAttribute(11, "ValueName", "Id");
                         __builder4.AddAttribute(12, "DefaultActiveFirstOption", true);
@@ -175,7 +175,7 @@ namespace DortaLia.Components
                         // Authorized fragment.
                         __builder4.AddAttribute(37, "Name", AuthenticationStateHelper.FormattedName(context));
                         __builder4.AddAttribute(38, "Avatar", "");
-                        __builder4.AddAttribute(39, "MenuItems", (IEnumerable<AvatarMenuItem>)AvatarMenuItems);
+                        __builder4.AddAttribute(39, "MenuItems", AvatarMenuItems);
                         __builder4.AddAttribute(40, "OnItemSelected", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<MenuItem>(this, HandleSelectUser));
                         __builder4.CloseComponent();
                     }));

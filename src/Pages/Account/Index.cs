@@ -133,11 +133,9 @@ namespace DortaLia.Pages.Account
                 __builder2.OpenElement(21, "div");
                 __builder2.AddAttribute(22, "class", "cardList");
                 __builder2.OpenComponent<AntDesign.AntList<AccountPlan>>(23);
-                // TypeCheck only makes the compiler confirm the value fits the parameter type; it
-                // passes the value through unchanged.
-                __builder2.AddAttribute(24, "DataSource", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Collections.Generic.IEnumerable<DortaLia.Pages.Account.Index.AccountPlan>>(_data));
-                __builder2.AddAttribute(25, "ItemLayout", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<AntDesign.ListItemLayout>(AntDesign.ListItemLayout.Horizontal));
-                __builder2.AddAttribute(26, "Grid", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<AntDesign.ListGridType>(_listGridType));
+                __builder2.AddAttribute(24, "DataSource", _data);
+                __builder2.AddAttribute(25, "ItemLayout", AntDesign.ListItemLayout.Horizontal);
+                __builder2.AddAttribute(26, "Grid", _listGridType);
                 // Runs once per plan; context is the AccountPlan being rendered, so every nested
                 // fragment below reads that plan's fields.
                 __builder2.AddAttribute(27, "ChildContent", (RenderFragment<AccountPlan>)((context) => {

@@ -98,7 +98,7 @@ public class Notifications : ComponentBase, IDisposable
         // The table is paged by the server. It only receives the current page and _total, and any
         // page or size change comes back through OnChange, which reloads.
         card.OpenComponent<Table<NoticeItem>>(37);
-        card.AddAttribute(38, "DataSource", (IEnumerable<NoticeItem>)forecasts);
+        card.AddAttribute(38, "DataSource", forecasts);
         card.AddAttribute(39, "Total", _total);
         card.AddAttribute(40, "OnChange", EventCallback.Factory.Create<QueryModel<NoticeItem>>(this, OnChange));
         card.AddAttribute(41, "Loading", isLoading);

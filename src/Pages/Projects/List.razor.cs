@@ -125,7 +125,7 @@ public class List : ComponentBase, IDisposable
                 card.OpenElement(0, "div");
                 card.AddAttribute(1, "class", "cardList");
                 card.OpenComponent<AntList<Project>>(2);
-                card.AddAttribute(3, "DataSource", (IEnumerable<Project>)_data);
+                card.AddAttribute(3, "DataSource", _data);
                 card.AddAttribute(4, "ItemLayout", ListItemLayout.Horizontal);
                 card.AddAttribute(5, "Grid", _listGridType);
                 // Each item is built by BuildProjectCard, which picks between the add button and a
@@ -175,7 +175,7 @@ public class List : ComponentBase, IDisposable
         cell.AddAttribute(11, "Hoverable", true);
         cell.AddAttribute(12, "Bordered", true);
         cell.AddAttribute(13, "Class", "card");
-        cell.AddAttribute(14, "Actions", (IList<RenderFragment>)_actions);
+        cell.AddAttribute(14, "Actions", _actions);
         cell.AddAttribute(15, "ChildContent", (RenderFragment)(b =>
         {
             b.OpenComponent<CardMeta>(0);

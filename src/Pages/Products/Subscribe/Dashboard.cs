@@ -66,7 +66,7 @@ namespace DortaLia.Pages.Products.Subscribe
                     // changes, the new value is passed as a parameter on re-render.
                     __builder3.OpenComponent<Components.Chart>(28);
                     __builder3.AddAttribute(29, "Types", "subscription");
-                    __builder3.AddAttribute(30, "ProjectId", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>(projectId));
+                    __builder3.AddAttribute(30, "ProjectId", projectId);
                     __builder3.CloseComponent();
                 }));
                 __builder2.CloseComponent();

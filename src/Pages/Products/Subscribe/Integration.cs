@@ -78,10 +78,10 @@ namespace DortaLia.Pages.Products.Subscribe
                 __builder2.OpenComponent<AntDesign.Card>(25);
                 __builder2.AddAttribute(26, "ChildContent", (RenderFragment)((__builder3) => {
                     __builder3.OpenComponent<Components.IntegrationComponent>(27);
-                    __builder3.AddAttribute(28, "Type", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<DortaLia.Components.IntegrationComponent.IntegrationType>(Components.IntegrationComponent.IntegrationType.Subscribe));
+                    __builder3.AddAttribute(28, "Type", Components.IntegrationComponent.IntegrationType.Subscribe);
                     // Reads state.ProjectId directly at render time instead of caching it, so each
                     // render picks up the current project without a local field.
-                    __builder3.AddAttribute(29, "ProjectId", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>(state.ProjectId));
+                    __builder3.AddAttribute(29, "ProjectId", state.ProjectId);
                     __builder3.CloseComponent();
                 }));
                 __builder2.CloseComponent();

@@ -64,7 +64,7 @@ namespace DortaLia.Pages.Products.Subscribe
                     __builder3.OpenComponent<Components.SubscribeList>(27);
                     // SubscribeList gets the new id as a parameter whenever the observer triggers
                     // a re-render.
-                    __builder3.AddAttribute(28, "ProjectId", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>(projectId));
+                    __builder3.AddAttribute(28, "ProjectId", projectId);
                     __builder3.CloseComponent();
                 }));
                 __builder2.CloseComponent();
