@@ -53,8 +53,7 @@ namespace DortaLia.Components
         public async Task RemoveSelection(string id)
         {
             // Where is lazy, so the filter is re-evaluated each time the selection is enumerated.
-            var newList = selectedRows.Where(x => x.Id != id);
-            selectedRows = newList;
+            selectedRows = selectedRows.Where(x => x.Id != id);
         }
 
         /// <summary>

@@ -237,8 +237,7 @@ public class Notifications : ComponentBase, IDisposable
     /// </summary>
     public void RemoveSelection(string id)
     {
-        var list = selectedRows.Where(x => x.Id != id);
-        selectedRows = list;
+        selectedRows = selectedRows.Where(x => x.Id != id);
     }
 
     /// <summary>
