@@ -51,7 +51,7 @@ StateHasChanged();
             __builder2.AddAttribute(16, "Data", chartdata);
             __builder2.AddAttribute(17, "Config", chartconfig);
             __builder2.AddComponentReferenceCapture(18, (__value) => {
-chart1 = (AntDesign.Charts.Line)__value;
+chart = (AntDesign.Charts.Line)__value;
             } );
             __builder2.CloseComponent();
 } else {
@@ -75,10 +75,10 @@ chart1 = (AntDesign.Charts.Line)__value;
                 var date = DateTime.UtcNow.AddDays(x*-1);
                 // Matches on month and day only, so years are ignored, and the first entry for a
                 // day wins.
-                var z = data?.FirstOrDefault(y => y.Date.ToString("MM/dd") == date.ToString("MM/dd"));
-                if (z!=null)
+                var stats = data?.FirstOrDefault(y => y.Date.ToString("MM/dd") == date.ToString("MM/dd"));
+                if (stats!=null)
                 {
-                    return new { date = z.Date.ToString("MM/dd"), value = z.Count, type = type };
+                    return new { date = stats.Date.ToString("MM/dd"), value = stats.Count, type = type };
                 }
                 return new { date = date.ToString("MM/dd"), value = 0, type = type };
 
@@ -127,9 +127,9 @@ chart1 = (AntDesign.Charts.Line)__value;
                 }
                 
                 Console.WriteLine(System.Text.Json.JsonSerializer.Serialize(chartdata));
-                if (chart1 != null)
+                if (chart != null)
                 {
-                    await chart1.ChangeData(chartdata,false);
+                    await chart.ChangeData(chartdata,false);
 
                 }
                 isLoading = false;
@@ -148,7 +148,7 @@ chart1 = (AntDesign.Charts.Line)__value;
     private object[] chartdata = new object[] {};
 
 
-    private Line chart1;
+    private Line chart;
 
     /// <summary>
     /// XField, YField and SeriesField must match the anonymous property names date, value and type.

@@ -107,7 +107,7 @@ namespace DortaLia.Components
                             descriptionBuilder.OpenComponent<Button>(33);
                             // Selecting only reports the page id upward; loading its comments is
                             // left to whoever receives the callback.
-                            descriptionBuilder.AddAttribute(34, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => handleProjectChange(page.Id)));
+                            descriptionBuilder.AddAttribute(34, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => handlePageChange(page.Id)));
                             descriptionBuilder.AddAttribute(35, "ChildContent", (RenderFragment)(labelBuilder =>
                             {
                                 labelBuilder.AddContent(36, "select");
@@ -156,7 +156,7 @@ namespace DortaLia.Components
             await Reload();
         }
         private DortaLia.Services.Project project;
-        public async Task handleProjectChange(string value)
+        public async Task handlePageChange(string value)
         {
             Console.WriteLine(value);
             SelectedPage = value;

@@ -16,7 +16,7 @@ namespace DortaLia.Components
 {
     public partial class ContactList
     {
-        private Contact[] forecasts = new Contact[] { };
+        private Contact[] contacts = new Contact[] { };
         private IEnumerable<Contact> selectedRows = new Contact[] { };
         private bool read = false;
 
@@ -84,7 +84,7 @@ namespace DortaLia.Components
                 StateHasChanged();
 
                 var list = await projectService.GetContacts(_pageIndex, _pageSize, ProjectId);
-                forecasts = list.Data.ToArray();
+                contacts = list.Data.ToArray();
                 _total = list.TotalCount;
                 isLoading = false;
                 StateHasChanged();

@@ -12,17 +12,17 @@ public partial class ProjectAdd : IDisposable
     private async Task SaveProject()
     {
         // All three fields must hold non-blank text; otherwise nothing is logged or sent.
-        if (string.IsNullOrWhiteSpace(Type.Name) || string.IsNullOrWhiteSpace(Type.Description) || string.IsNullOrWhiteSpace(Type.Url))
+        if (string.IsNullOrWhiteSpace(Project.Name) || string.IsNullOrWhiteSpace(Project.Description) || string.IsNullOrWhiteSpace(Project.Url))
         {
             _message.Error("Please fill in all fields");
             return;
         }
-        logger.LogInformation(Type.Name);
-        logger.LogInformation(Type.Url);
-        logger.LogInformation(Type.Description);
+        logger.LogInformation(Project.Name);
+        logger.LogInformation(Project.Url);
+        logger.LogInformation(Project.Description);
         // A url that holds its scheme already, or one prefixed by a failed save, is kept as it is.
-        Type.Url = Type.Url.Contains("://") ? Type.Url : ("https://" + Type.Url);
-        var result = await service.AddProject(Type);
+        Project.Url = Project.Url.Contains("://") ? Project.Url : ("https://" + Project.Url);
+        var result = await service.AddProject(Project);
         // Projects are reloaded before leaving so the list already includes the new entry.
         await State.ReloadProjects();
         if (FromDrawer)
@@ -43,7 +43,7 @@ public partial class ProjectAdd : IDisposable
     }
 
     [Parameter]
-    public NewProject Type { get; set; } = new NewProject();
+    public NewProject Project { get; set; } = new NewProject();
 
     private async Task GoBack()
     {

@@ -13,8 +13,8 @@ public class GlobalState
     /// Synchronous observers run on every property change; async observers run only when ProjectId
     /// changes.
     /// </summary>
-    private List<Action<GlobalState>> changes = new();
-    private List<Func<GlobalState, Task>> changes2 = new();
+    private List<Action<GlobalState>> observers = new();
+    private List<Func<GlobalState, Task>> asyncObservers = new();
 
     /// <summary>
     /// A new value is generated on every project reload, so consumers can tell one reload from
@@ -37,7 +37,7 @@ public class GlobalState
         set
         {
             _ShowDrawer = value;
-            foreach (var item in changes)
+            foreach (var item in observers)
             {
                 item(this);
             }
@@ -53,7 +53,7 @@ public class GlobalState
         set
         {
             _IsLoading = value;
-            foreach (var item in changes)
+            foreach (var item in observers)
             {
                 item(this);
             }
@@ -69,7 +69,7 @@ public class GlobalState
         set
         {
             _Projects = value;
-            foreach (var item in changes)
+            foreach (var item in observers)
             {
                 item(this);
             }
@@ -105,8 +105,8 @@ public class GlobalState
             _projectId = value;
             // Async observers are started one at a time and not waited for, as the browser's single
             // thread cannot block on them; the synchronous observers run right after.
-            changes2.ForEach(x=>x(this));
-            foreach (var item in changes)
+            asyncObservers.ForEach(x=>x(this));
+            foreach (var item in observers)
             {
                 item(this);
             }
@@ -121,16 +121,16 @@ public class GlobalState
     /// </summary>
     public void Observe(Action<GlobalState> onChange)
     {
-        this.changes.Add(onChange);
+        this.observers.Add(onChange);
     }
 
     public void Unobserve(Action<GlobalState> onChange)
     {
-        this.changes.Remove(onChange);
+        this.observers.Remove(onChange);
     }
 
     public void Observe(Func<GlobalState, Task> onChange)
     {
-        this.changes2.Add(onChange);
+        this.asyncObservers.Add(onChange);
     }
 }

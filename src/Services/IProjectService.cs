@@ -8,8 +8,8 @@ namespace DortaLia.Services;
 public interface IProjectService
 {
     Task<List<NoticeItem>> GetNoticesAsync();
-    Task<NoticeResult> GetNoticesListAsync(int pageIndex, int pageSize, bool? showAll);
-    Task<NoticeResult> GetMessageListAsync(int pageIndex, int pageSize, bool? showAll);
+    Task<NoticeResult> GetNoticesListAsync(int pageIndex, int pageSize, bool? read);
+    Task<NoticeResult> GetMessageListAsync(int pageIndex, int pageSize, bool? read);
     Task SetRead(string[] ids);
     Task SetRead(string type);
     Task SetMessageRead(string[] ids);

@@ -18,11 +18,11 @@ public class ProjectService : IProjectService
     /// </summary>
     public async Task<List<NoticeItem>> GetNoticesAsync() => await _client.GetFromJsonAsync<List<NoticeItem>>("notification");
     /// <summary>
-    /// The read filter is added only when showAll has a value; true gives "&amp;read=True" because
+    /// The read filter is added only when read has a value; true gives "&amp;read=True" because
     /// bool formats with a capital letter.
     /// </summary>
-    public async Task<NoticeResult> GetNoticesListAsync(int pageIndex, int pageSize, bool? showAll) => await _client.GetFromJsonAsync<NoticeResult>($"notification/list?pageIndex={pageIndex}&pageSize={pageSize}" + (showAll != null ? $"&read={showAll}" : ""));
-    public async Task<NoticeResult> GetMessageListAsync(int pageIndex, int pageSize, bool? showAll) => await _client.GetFromJsonAsync<NoticeResult>($"messages/list?pageIndex={pageIndex}&pageSize={pageSize}" + (showAll != null ? $"&read={showAll}" : ""));
+    public async Task<NoticeResult> GetNoticesListAsync(int pageIndex, int pageSize, bool? read) => await _client.GetFromJsonAsync<NoticeResult>($"notification/list?pageIndex={pageIndex}&pageSize={pageSize}" + (read != null ? $"&read={read}" : ""));
+    public async Task<NoticeResult> GetMessageListAsync(int pageIndex, int pageSize, bool? read) => await _client.GetFromJsonAsync<NoticeResult>($"messages/list?pageIndex={pageIndex}&pageSize={pageSize}" + (read != null ? $"&read={read}" : ""));
     public async Task SetRead(string[] ids) => await _client.PostAsJsonAsync("notification/read", new { ids = ids });
     /// <summary>
     /// The type goes into the path unescaped, so it must not contain slashes or reserved

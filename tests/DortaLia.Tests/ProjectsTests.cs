@@ -16,7 +16,7 @@ public class ProjectsTests : TestBase
         cut.Find("button.ant-btn-primary").Click();
         Assert.DoesNotContain(Api.Requests, r => r.StartsWith("POST"));
 
-        cut.Instance.Type = new ProjectAdd.NewProject { Name = "News", Url = "news.example", Description = "A news site" };
+        cut.Instance.Project = new ProjectAdd.NewProject { Name = "News", Url = "news.example", Description = "A news site" };
         cut.Find("button.ant-btn-primary").Click();
 
         cut.WaitForAssertion(() => Assert.EndsWith("/projects/p3/success", Uri));
@@ -27,7 +27,7 @@ public class ProjectsTests : TestBase
     [Fact]
     public async Task ProjectAdd_gives_the_button_back_after_a_failed_save_and_keeps_a_typed_scheme_once()
     {
-        var cut = Render<ProjectAdd>(p => p.Add(x => x.Type, new ProjectAdd.NewProject { Name = "News", Url = "https://news.example", Description = "A news site" }));
+        var cut = Render<ProjectAdd>(p => p.Add(x => x.Project, new ProjectAdd.NewProject { Name = "News", Url = "https://news.example", Description = "A news site" }));
         await Assert.ThrowsAnyAsync<System.Text.Json.JsonException>(() => cut.Find("button.ant-btn-primary").ClickAsync(new()));
         Assert.Empty(cut.FindAll(".ant-spin"));
 
@@ -43,7 +43,7 @@ public class ProjectsTests : TestBase
         Api.Answers["POST /projects"] = new { Id = "p3" };
         State.ShowDrawer = true;
         var start = Uri;
-        var cut = Render<ProjectAdd>(p => p.Add(x => x.FromDrawer, true).Add(x => x.Type, new ProjectAdd.NewProject { Name = "a", Url = "b", Description = "c" }));
+        var cut = Render<ProjectAdd>(p => p.Add(x => x.FromDrawer, true).Add(x => x.Project, new ProjectAdd.NewProject { Name = "a", Url = "b", Description = "c" }));
         cut.Find("button.ant-btn-primary").Click();
         cut.WaitForAssertion(() => Assert.False(State.ShowDrawer));
         Assert.Equal(start, Uri);
@@ -72,7 +72,7 @@ public class ProjectsTests : TestBase
         var cut = Render<ProjectEdit>(p => p.Add(x => x.ProjectId, "p1"));
         cut.WaitForAssertion(() => Assert.Equal("blog.example", cut.FindAll("input")[1].GetAttribute("value")));
 
-        cut.Instance.Type.Description = "Edited";
+        cut.Instance.Project.Description = "Edited";
         cut.Find("button.ant-btn-primary").Click();
 
         cut.WaitForAssertion(() => Assert.EndsWith("/projects/list", Uri));

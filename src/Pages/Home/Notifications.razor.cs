@@ -17,7 +17,7 @@ namespace DortaLia.Pages.Home;
 /// </summary>
 [Route("/home/notifications")]
 public class Notifications : ComponentBase, IDisposable
-{    NoticeItem[] forecasts = Array.Empty<NoticeItem>();
+{    NoticeItem[] notices = Array.Empty<NoticeItem>();
     IEnumerable<NoticeItem> selectedRows = new List<NoticeItem>();
     ITable table;
     int _total;
@@ -25,7 +25,7 @@ public class Notifications : ComponentBase, IDisposable
     int _pageSize = 10;
     bool isLoading;
 
-    bool unread;
+    bool read;
     bool all;
 
     /// <summary>
@@ -75,22 +75,22 @@ public class Notifications : ComponentBase, IDisposable
     void BuildCardContent(RenderTreeBuilder card)
     {
         card.OpenComponent<Button>(19);
-        card.AddAttribute(20, "Class", all ? "activeBtn" : !unread ? "" : "");
-        // Setting all makes Reload pass null as the filter, so unread is kept but ignored until
+        card.AddAttribute(20, "Class", all ? "activeBtn" : "");
+        // Setting all makes Reload pass null as the filter, so read is kept but ignored until
         // another filter button is pressed.
         card.AddAttribute(21, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, async () => { all = true; await Reload(); }));
         card.AddAttribute(22, "ChildContent", (RenderFragment)(text => text.AddContent(23, "All")));
         card.CloseComponent();
         card.AddMarkupContent(24, "\n        ");
         card.OpenComponent<Button>(25);
-        card.AddAttribute(26, "Class", all ? "" : !unread ? "" : "activeBtn");
-        card.AddAttribute(27, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, async () => { all = false; unread = true; await Reload(); }));
+        card.AddAttribute(26, "Class", all ? "" : read ? "activeBtn" : "");
+        card.AddAttribute(27, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, async () => { all = false; read = true; await Reload(); }));
         card.AddAttribute(28, "ChildContent", (RenderFragment)(text => text.AddContent(29, "Read")));
         card.CloseComponent();
         card.AddMarkupContent(30, "\n        ");
         card.OpenComponent<Button>(31);
-        card.AddAttribute(32, "Class", all ? "" : !unread ? "activeBtn" : "");
-        card.AddAttribute(33, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, async () => { all = false; unread = false; await Reload(); }));
+        card.AddAttribute(32, "Class", all ? "" : read ? "" : "activeBtn");
+        card.AddAttribute(33, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, async () => { all = false; read = false; await Reload(); }));
         card.AddAttribute(34, "ChildContent", (RenderFragment)(text => text.AddContent(35, "Unread")));
         card.CloseComponent();
         card.AddMarkupContent(36, "\n        ");
@@ -98,7 +98,7 @@ public class Notifications : ComponentBase, IDisposable
         // The table is paged by the server. It only receives the current page and _total, and any
         // page or size change comes back through OnChange, which reloads.
         card.OpenComponent<Table<NoticeItem>>(37);
-        card.AddAttribute(38, "DataSource", forecasts);
+        card.AddAttribute(38, "DataSource", notices);
         card.AddAttribute(39, "Total", _total);
         card.AddAttribute(40, "OnChange", EventCallback.Factory.Create<QueryModel<NoticeItem>>(this, OnChange));
         card.AddAttribute(41, "Loading", isLoading);
@@ -140,7 +140,7 @@ public class Notifications : ComponentBase, IDisposable
                         {
                             item.OpenComponent<Button>(66);
                             item.AddAttribute(67, "Danger", true);
-                            item.AddAttribute(68, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Delete(context.Id)));
+                            item.AddAttribute(68, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => MarkAsRead(context.Id)));
                             item.AddAttribute(69, "ChildContent", (RenderFragment)(text => text.AddContent(70, "Mark as read")));
                             item.CloseComponent();
                         }
@@ -191,17 +191,17 @@ public class Notifications : ComponentBase, IDisposable
     }
 
     /// <summary>
-    /// Loads one page for the current filter: null means all items, otherwise the unread flag is
+    /// Loads one page for the current filter: null means all items, otherwise the read flag is
     /// passed as it stands. For example, page 2 with size 10 asks for the second block of ten.
     /// </summary>
     async Task Reload()
     {
         isLoading = true;
         var res = await projectService.GetNoticesListAsync(_pageIndex, _pageSize, 
-            all ? null : unread);
+            all ? null : read);
         isLoading = false;
         StateHasChanged();
-        forecasts = res.Data.ToArray(); 
+        notices = res.Data.ToArray(); 
         _total = res.TotalCount;
     }
 
@@ -241,10 +241,9 @@ public class Notifications : ComponentBase, IDisposable
     }
 
     /// <summary>
-    /// This marks a single notification as read and does not remove it, then reloads so its button
-    /// disappears.
+    /// Marks a single notification as read, then reloads so its button disappears.
     /// </summary>
-    private async Task Delete(string id)
+    private async Task MarkAsRead(string id)
     {
         await projectService.SetRead(new[] { id });
         await Reload();

@@ -234,10 +234,10 @@ public class List : ComponentBase, IDisposable
     /// The parameter holds a project id; it is written into the edit route, so an empty id yields
     /// "/projects//edit".
     /// </summary>
-    void OnClick(string icon)
+    void OnClick(string id)
     {
-        Console.WriteLine($"icon {icon} is clicked");
-        _nav.NavigateTo($"/projects/{icon}/edit");
+        Console.WriteLine($"icon {id} is clicked");
+        _nav.NavigateTo($"/projects/{id}/edit");
     }
 
     /// <summary>
