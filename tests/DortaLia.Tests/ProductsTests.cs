@@ -77,7 +77,7 @@ public class ProductsTests : TestBase
     [InlineData(typeof(Pages.Products.Comments.Dashboard), "comment")]
     [InlineData(typeof(Pages.Products.Contact.Dashboard), "contact")]
     [InlineData(typeof(Pages.Products.Subscribe.Dashboard), "subscription")]
-    [InlineData(typeof(Pages.Products.Protect.List), "protect")]
+    [InlineData(typeof(Pages.Products.Protect.Dashboard), "protect")]
     public async Task Product_dashboards_chart_their_own_series_of_the_selected_project(Type page, string series)
     {
         await LoadProjects();

@@ -10,7 +10,7 @@ namespace DortaLia.Pages.Products.Protect;
 /// Usage chart for the protection feature, scoped to the selected project.
 /// </summary>
 [Route("/products/protect/dashboard")]
-public class List : ComponentBase, IDisposable
+public class Dashboard : ComponentBase, IDisposable
 {
     [Inject] private GlobalState state { get; set; } = default!;
 
