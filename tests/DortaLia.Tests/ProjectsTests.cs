@@ -65,18 +65,20 @@ public class ProjectsTests : TestBase
         Assert.EndsWith("/projects/p1/edit", Uri);
     }
 
-    [Fact]
-    public void ProjectEdit_loads_the_project_without_its_scheme_and_saves_it_back()
+    [Theory]
+    [InlineData("https://blog.example", "blog.example")]
+    [InlineData("http://blog.example", "http://blog.example")]
+    public void ProjectEdit_loads_the_project_without_its_https_scheme_and_saves_it_back(string url, string shown)
     {
-        Api.Answers["GET /projects/p1"] = new { Id = "p1", Name = "Blog", Url = "https://blog.example", Description = "My blog" };
+        Api.Answers["GET /projects/p1"] = new { Id = "p1", Name = "Blog", Url = url, Description = "My blog" };
         var cut = Render<ProjectEdit>(p => p.Add(x => x.ProjectId, "p1"));
-        cut.WaitForAssertion(() => Assert.Equal("blog.example", cut.FindAll("input")[1].GetAttribute("value")));
+        cut.WaitForAssertion(() => Assert.Equal(shown, cut.FindAll("input")[1].GetAttribute("value")));
 
         cut.Instance.Project.Description = "Edited";
         cut.Find("button.ant-btn-primary").Click();
 
         cut.WaitForAssertion(() => Assert.EndsWith("/projects/list", Uri));
-        cut.WaitForAssertion(() => Assert.Contains("PATCH /projects/p1 {\"name\":\"Blog\",\"url\":\"https://blog.example\",\"description\":\"Edited\"}", Api.Requests));
+        cut.WaitForAssertion(() => Assert.Contains("PATCH /projects/p1 {\"name\":\"Blog\",\"url\":\"" + url + "\",\"description\":\"Edited\"}", Api.Requests));
     }
 
     [Fact]
